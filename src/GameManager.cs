@@ -46,16 +46,8 @@ public class GameManager : MonoBehaviour {
 
         showStartScreen = true;
 
-        // A saved value of 0 or 1 leaves currentLevel at 1, and a higher value is taken as the
-        // level number.
-        if(PlayerPrefs.GetInt("Level Completed") > 1)
-        {
-            currentLevel = PlayerPrefs.GetInt("Level Completed");
-        }
-        else
-        {
-            currentLevel = 1;
-        }
+        // A level's build index is its number.
+        currentLevel = Application.loadedLevel;
 	}
 	
 	// Update is called once per frame
@@ -99,7 +91,7 @@ public class GameManager : MonoBehaviour {
         {
             currentLevel++;
             // Saving after the increment records the next level as unlocked, and the score is
-            // stored under that new level number.
+            // stored under the number of the level just completed.
             SaveGame();
             showStartScreen = true;
             Application.LoadLevel(currentLevel);
@@ -115,9 +107,9 @@ public class GameManager : MonoBehaviour {
             PlayerPrefs.SetInt("Level Completed", currentLevel);
         }
         
-        if (PlayerPrefs.GetInt("Level " + currentLevel.ToString() + " score") < currentScore)
+        if (PlayerPrefs.GetInt("Level " + (currentLevel - 1).ToString() + " score") < currentScore)
         {
-            PlayerPrefs.SetInt("Level " + currentLevel.ToString() + " score", currentScore);
+            PlayerPrefs.SetInt("Level " + (currentLevel - 1).ToString() + " score", currentScore);
         }
 
     }
