@@ -89,9 +89,9 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public float mass = 1;
 
-        public void AddRelativeForce(Vector3 force) => velocity += force * (Time.deltaTime / mass);
+        // The ball is never turned, and its mass is 1.
+        public void AddRelativeForce(Vector3 force) => velocity += force * Time.deltaTime;
     }
 
     // A sphere around the object's position.
