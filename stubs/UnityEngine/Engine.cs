@@ -21,7 +21,7 @@ namespace UnityEngine
 
         public static void Frame()
         {
-            var behaviours = Objects.ToList().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+            var behaviours = Objects.SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
             foreach (var behaviour in behaviours.Where(b => !b.started))
             {
                 behaviour.started = true;
