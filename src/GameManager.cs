@@ -188,6 +188,8 @@ public class GameManager : MonoBehaviour {
             {
                 showWinScreen = false;
                 LoadNextLevel();
+                // currentLevel now names the next level, so this screen draws and stores no more.
+                return;
             }
             if (GUI.Button(new Rect(winScreenPosition.x + winScreenPosition.width/2 - 75, winScreenPosition.y + winScreenPosition.height - 60, 150, 40), "Try Again"))
             {
@@ -202,10 +204,11 @@ public class GameManager : MonoBehaviour {
             GUI.Label(new Rect(winScreenPosition.x + 20, winScreenPosition.y + 60, winScreenPosition.width - 20, 50), "Stars collected: " + starCount + " of " + totalStarCount, GUI.skin.GetStyle("WinScreenScore"));
             GUI.Label(new Rect(winScreenPosition.x + 20, winScreenPosition.y + 90, winScreenPosition.width - 20, 50), "Remaining time: " + currentTime, GUI.skin.GetStyle("WinScreenScore"));
             GUI.Label(new Rect(winScreenPosition.x + 20, winScreenPosition.y + 120, winScreenPosition.width - 20, 50), "Score: " + currentScore, GUI.skin.GetStyle("WinScreenScore"));
-            // While the new score beats the stored one, it is shown as the best, even though it is
-            // only stored by LoadNextLevel.
+            // A new score that beats the stored one is stored at once, so Try Again, Main Menu and
+            // the last level keep it too.
             if (PlayerPrefs.GetInt("Level " + currentLevel.ToString() + " score") < currentScore)
             {
+                PlayerPrefs.SetInt("Level " + currentLevel.ToString() + " score", currentScore);
                 GUI.Label(new Rect(winScreenPosition.x + 20, winScreenPosition.y + 150, winScreenPosition.width - 20, 50), "Overal Best Score: " + currentScore, GUI.skin.GetStyle("WinScreenScore"));
             }
             else

@@ -30,7 +30,7 @@ public class PlayerController : MonoBehaviour {
         // the ball.
         if (curSpeed.magnitude <= maxSpeed)
         {
-            rigidbody.AddRelativeForce(move * moveSpeed);
+            rigidbody.AddForce(move * moveSpeed);
         }
 
         // Falling below y = -2 counts as leaving the level and respawns the ball at its starting
@@ -81,7 +81,8 @@ public class PlayerController : MonoBehaviour {
     {
         PlaySound(2);
         Instantiate(deathParticles, transform.position, Quaternion.identity);
-        // Only the position is reset, so the ball keeps its current velocity after a respawn.
+        // The ball starts again at rest, so it does not carry its old speed away from its start.
         transform.position = spawnPoint;
+        rigidbody.velocity = Vector3.zero;
     }
 }

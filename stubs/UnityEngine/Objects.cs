@@ -90,8 +90,8 @@ namespace UnityEngine
     {
         public Vector3 velocity;
 
-        // The ball is never turned, and its mass is 1.
-        public void AddRelativeForce(Vector3 force) => velocity += force * Time.deltaTime;
+        // Its mass is 1.
+        public void AddForce(Vector3 force) => velocity += force * Time.deltaTime;
     }
 
     // A sphere around the object's position.

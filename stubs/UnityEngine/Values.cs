@@ -6,6 +6,8 @@ namespace UnityEngine
 {
     public record struct Vector3(float x, float y, float z)
     {
+        public static Vector3 zero => default;
+
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
 
         public void Normalize()
