@@ -137,20 +137,20 @@ public class GameManager : MonoBehaviour {
         {
             // This gives a centred panel half the screen size; on a 1920x1080 screen it sits at
             // (480, 270) and is 960x540.
-            Rect winScreenPosition = new Rect((Screen.width / 2) - (Screen.width * 0.5f / 2), (Screen.height / 2) - (Screen.height * 0.5f / 2), Screen.width * 0.5f, Screen.height * 0.5f);
-            GUI.Box(winScreenPosition, "Level " + Application.loadedLevelName + " Introduction");
+            Rect startScreenPosition = new Rect((Screen.width / 2) - (Screen.width * 0.5f / 2), (Screen.height / 2) - (Screen.height * 0.5f / 2), Screen.width * 0.5f, Screen.height * 0.5f);
+            GUI.Box(startScreenPosition, "Level " + Application.loadedLevelName + " Introduction");
 
-            if (GUI.Button(new Rect(winScreenPosition.x + winScreenPosition.width - 170, winScreenPosition.y + winScreenPosition.height - 60, 150, 40), "Start Level"))
+            if (GUI.Button(new Rect(startScreenPosition.x + startScreenPosition.width - 170, startScreenPosition.y + startScreenPosition.height - 60, 150, 40), "Start Level"))
             {
                 showStartScreen = false;
                 Time.timeScale = 1f;
             }
-            if (GUI.Button(new Rect(winScreenPosition.x + 20, winScreenPosition.y + winScreenPosition.height - 60, 150, 40), "Main Menu"))
+            if (GUI.Button(new Rect(startScreenPosition.x + 20, startScreenPosition.y + startScreenPosition.height - 60, 150, 40), "Main Menu"))
             {
                 Application.LoadLevel("MainMenu"); 
             }
 
-            GUI.TextArea(new Rect(winScreenPosition.x + 20, winScreenPosition.y + 40, winScreenPosition.width - 20, winScreenPosition.height - 20), startScreenText, GUI.skin.GetStyle("StartScreenScore"));
+            GUI.TextArea(new Rect(startScreenPosition.x + 20, startScreenPosition.y + 40, startScreenPosition.width - 20, startScreenPosition.height - 20), startScreenText, GUI.skin.GetStyle("StartScreenScore"));
         }
 
         if (showFailScreen)
